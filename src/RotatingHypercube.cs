@@ -383,16 +383,13 @@ namespace FourCube
         /// </summary>
         public void Draw(bool secondPass)
         {
-            CubeGame.graphics.GraphicsDevice.VertexDeclaration = CubeGame.vertexDeclaration;
-            CubeGame.graphics.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            CubeGame.graphics.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
+            CubeGame.graphics.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             BasicEffect effect = CubeGame.effect;
             effect.TextureEnabled = false;
 
             effect.World = CubeGame.world;
             effect.View = CubeGame.view;
             effect.Projection = CubeGame.projection;
-            effect.CommitChanges();
             effect.VertexColorEnabled = true;
 
             for (int counter = 0; counter < vertices.Length; counter++)
@@ -406,11 +403,8 @@ namespace FourCube
                     vertices[counter].Color = new Color(new Vector3(.25f, .25f, .25f));
                 }
             }
-            effect.Begin();
-            effect.CurrentTechnique.Passes[0].Begin();
+            effect.CurrentTechnique.Passes[0].Apply();
             CubeGame.graphics.GraphicsDevice.DrawUserPrimitives(PrimitiveType.LineList, vertices, 0, vertices.Length / 2);
-            effect.CurrentTechnique.Passes[0].End();
-            effect.End();
 
 
             for (int counter = 0; counter < NUM_EDGES; counter++)
@@ -426,13 +420,9 @@ namespace FourCube
                     vertexColor *= 2;
                     vertices[counter * 2].Color = new Color(vertexColor);
                     vertices[counter * 2 + 1].Color = new Color(vertexColor);
-                    effect.CommitChanges();
-                    effect.Begin();
-                    effect.CurrentTechnique.Passes[0].Begin();
+                    effect.CurrentTechnique.Passes[0].Apply();
                     // Draws only the two vertices of this edge.
                     CubeGame.graphics.GraphicsDevice.DrawUserPrimitives(PrimitiveType.LineList, vertices, counter * 2, 1);
-                    effect.CurrentTechnique.Passes[0].End();
-                    effect.End();
 
                 }
 
@@ -442,11 +432,9 @@ namespace FourCube
 
             // Faces are drawn over everything, without depth writes, from both sides, and added
             // onto what is already drawn, so overlapping faces brighten.
-            CubeGame.graphics.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.Always;
-            CubeGame.graphics.GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
-            CubeGame.graphics.GraphicsDevice.RenderState.CullMode = CullMode.None;
-            CubeGame.graphics.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            CubeGame.graphics.GraphicsDevice.RenderState.DestinationBlend = Blend.One;
+            CubeGame.graphics.GraphicsDevice.DepthStencilState = DepthStencilState.None;
+            CubeGame.graphics.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
+            CubeGame.graphics.GraphicsDevice.BlendState = BlendState.Additive;
             if (secondPass)
             {
                 for (int counter = 0; counter < faceVertices.Count; counter++)
@@ -461,13 +449,9 @@ namespace FourCube
                     {
                         faceVertices[counter][counterTwo].Color = new Color(tempVector);
                     }
-                    effect.CommitChanges();
-                    effect.Begin();
-                    effect.CurrentTechnique.Passes[0].Begin();
+                    effect.CurrentTechnique.Passes[0].Apply();
                     // Four strip vertices make two triangles, which is one square.
                     CubeGame.graphics.GraphicsDevice.DrawUserPrimitives(PrimitiveType.TriangleStrip, faceVertices[counter], 0, 2);
-                    effect.CurrentTechnique.Passes[0].End();
-                    effect.End();
                 }
             }
 
@@ -476,12 +460,9 @@ namespace FourCube
                 vertices[counter].Color = new Color(new Vector3(1, .75f, .25f));
             }
             // Points are drawn without blending.
-            CubeGame.graphics.GraphicsDevice.RenderState.AlphaBlendEnable = false; 
-            effect.Begin();
-            effect.CurrentTechnique.Passes[0].Begin();
-            CubeGame.graphics.GraphicsDevice.DrawUserPrimitives(PrimitiveType.PointList, vertices, 0, vertices.Length / 2);
-            effect.CurrentTechnique.Passes[0].End();
-            effect.End();
+            CubeGame.graphics.GraphicsDevice.BlendState = BlendState.Opaque;
+            effect.CurrentTechnique.Passes[0].Apply();
+            CubeGame.graphics.GraphicsDevice.DrawUserPrimitives(PrimitiveType.PointList, vertices, 0, vertices.Length);
         }
 
         /// <summary>
@@ -490,23 +471,18 @@ namespace FourCube
         /// </summary>
         public void DrawEdge(int edgeIndex, Vector3 color)
         {
-            CubeGame.graphics.GraphicsDevice.VertexDeclaration = CubeGame.vertexDeclaration;
             BasicEffect effect = CubeGame.effect;
             effect.TextureEnabled = false;
 
             effect.World = CubeGame.world;
             effect.View = CubeGame.view;
             effect.Projection = CubeGame.projection;
-            effect.CommitChanges();
             effect.VertexColorEnabled = true;
 
             vertices[edgeIndex * 2].Color = Color.White;
             vertices[edgeIndex * 2 + 1].Color = Color.White;
-            effect.Begin();
-            effect.CurrentTechnique.Passes[0].Begin();
+            effect.CurrentTechnique.Passes[0].Apply();
             CubeGame.graphics.GraphicsDevice.DrawUserPrimitives(PrimitiveType.LineList, vertices, edgeIndex * 2, 1);
-            effect.CurrentTechnique.Passes[0].End();
-            effect.End();
         }
 
         /// <summary>
