@@ -62,7 +62,7 @@ namespace FourCube
             world = Matrix.CreateRotationY(.5f) * Matrix.CreateRotationX(.35f);
             view = Matrix.CreateLookAt(new Vector3(0, 0, 5), Vector3.Zero, Vector3.Up);
             projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, 800f / 600f, .1f, 100);
-            NewGame(new Player.ControlScheme[] { Player.ControlScheme.Mouse, Player.ControlScheme.AI });
+            NewGame(menu.slots);
         }
 
         /// <summary>
@@ -157,6 +157,10 @@ namespace FourCube
             foreach (Player player in players)
             {
                 player.Draw();
+            }
+            if (menu.active)
+            {
+                menu.Draw();
             }
             base.Draw(gameTime);
         }

@@ -28,13 +28,14 @@ namespace FourCube.Tests
         }
 
         [Fact]
-        public void TheGameStartsWithTheBoardAndTwoPlayersTheFirstWithTheTurn()
+        public void TheGameStartsWithTheBoardAndTwoPlayersTheFirstWithTheTurnUnderTheMenu()
         {
             Run(() =>
             {
                 Assert.Equal(new[] { Mouse, AI }, startSchemes);
                 Assert.Equal(new[] { true, false }, startTurns);
                 Assert.Equal(0, startOwnedEdges);
+                Assert.True(startMenuActive);
             });
         }
 
@@ -43,7 +44,7 @@ namespace FourCube.Tests
         {
             Run(() =>
             {
-                CubeGame.instance.NewGame(new[] { UpDownLeftRight, WASD });
+                Start(UpDownLeftRight, WASD);
                 Player first = CubeGame.players[0];
                 Player second = CubeGame.players[1];
                 Vector2 before = CubeGame.hypercube.Projection2DOfPoint(0);
@@ -76,7 +77,7 @@ namespace FourCube.Tests
         {
             Run(() =>
             {
-                CubeGame.instance.NewGame(new[] { Mouse, WASD });
+                Start(Mouse, WASD);
                 Player player = CubeGame.players[0];
                 RotatingHypercube cube = CubeGame.hypercube;
                 Vector2 middle = (cube.Projection2DOfPoint(5) + cube.Projection2DOfPoint(7)) / 2;
@@ -95,7 +96,7 @@ namespace FourCube.Tests
         {
             Run(() =>
             {
-                CubeGame.instance.NewGame(new[] { UpDownLeftRight, WASD });
+                Start(UpDownLeftRight, WASD);
                 RotatingHypercube cube = CubeGame.hypercube;
                 cube.setEdgeOwnership(Edge(0, 1), 1, false);
                 cube.setEdgeOwnership(Edge(0, 2), 2, false);
@@ -115,7 +116,7 @@ namespace FourCube.Tests
         {
             Run(() =>
             {
-                CubeGame.instance.NewGame(new[] { AI, WASD });
+                Start(AI, WASD);
                 Frames(120);
                 Assert.Contains(1, CubeGame.hypercube.edgeOwnership);
                 Assert.True(CubeGame.players[1].hasTurn);
@@ -127,7 +128,7 @@ namespace FourCube.Tests
         {
             Run(() =>
             {
-                CubeGame.instance.NewGame(new[] { UpDownLeftRight, WASD, None, AI });
+                Start(UpDownLeftRight, WASD, None, AI);
                 // This order leaves players 1 and 2 with 12 squares each and player 3 with none.
                 for (int step = RotatingHypercube.NUM_EDGES - 1; step >= 0; step--)
                 {
@@ -152,7 +153,7 @@ namespace FourCube.Tests
         {
             Run(() =>
             {
-                CubeGame.instance.NewGame(new[] { UpDownLeftRight, WASD });
+                Start(UpDownLeftRight, WASD);
                 Player player = CubeGame.players[0];
                 Vector2 start = player.GetPosition();
                 SetKeys(new Keys[0], new[] { Keys.Right });

@@ -23,11 +23,12 @@ namespace FourCube.Tests
 
         /// <summary>
         /// What the game showed after its first frame, before any test changed it: each player's
-        /// control scheme and turn, and how many edges were owned.
+        /// control scheme and turn, how many edges were owned and whether the menu was open.
         /// </summary>
         public static Player.ControlScheme[] startSchemes;
         public static bool[] startTurns;
         public static int startOwnedEdges;
+        public static bool startMenuActive;
 
         static GameThread()
         {
@@ -37,6 +38,7 @@ namespace FourCube.Tests
                 startSchemes = CubeGame.players.Select(player => player.controlScheme).ToArray();
                 startTurns = CubeGame.players.Select(player => player.hasTurn).ToArray();
                 startOwnedEdges = CubeGame.hypercube.edgeOwnership.Count(owner => owner != 0);
+                startMenuActive = CubeGame.menu.active;
                 foreach (Action action in work.GetConsumingEnumerable())
                 {
                     action();
@@ -66,6 +68,15 @@ namespace FourCube.Tests
                 done.Wait();
             }
             failure?.Throw();
+        }
+
+        /// <summary>
+        /// Starts a game with these slots and closes the menu, as Enter on the menu does.
+        /// </summary>
+        public static void Start(params Player.ControlScheme[] slots)
+        {
+            CubeGame.instance.NewGame(slots);
+            CubeGame.menu.active = false;
         }
 
         public static void Frames(int count)
