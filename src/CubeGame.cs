@@ -62,15 +62,21 @@ namespace FourCube
             world = Matrix.CreateRotationY(.5f) * Matrix.CreateRotationX(.35f);
             view = Matrix.CreateLookAt(new Vector3(0, 0, 5), Vector3.Zero, Vector3.Up);
             projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, 800f / 600f, .1f, 100);
+            // The drone plays for the whole run.
+            soundManager.PlayBgmSound(SoundManager.BgmSoundList.Drone);
             NewGame(menu.slots);
         }
 
         /// <summary>
         /// Starts a game on a new cube with a player for each slot not set to None, in slot order.
-        /// The slot gives the colour and the gamepad.
+        /// The slot gives the colour and the gamepad. The drums play while a game runs.
         /// </summary>
         public void NewGame(Player.ControlScheme[] slots)
         {
+            if (hypercube != null)
+            {
+                soundManager.StopBgmSound(SoundManager.BgmSoundList.loopdrums);
+            }
             foreach (Player player in players)
             {
                 Components.Remove(player);
@@ -87,6 +93,7 @@ namespace FourCube
                 }
             }
             players[0].hasTurn = true;
+            soundManager.PlayBgmSound(SoundManager.BgmSoundList.loopdrums);
         }
 
         protected override void Update(GameTime gameTime)
@@ -112,8 +119,10 @@ namespace FourCube
             {
                 return false;
             }
+            soundManager.PlayPlayerSound(SoundManager.PlayerSoundList.Select);
             if (hypercube.setEdgeOwnership(player.selectedEdge, playerNumber, false))
             {
+                soundManager.PlayHyperCubeSound(SoundManager.HypercubeSoundList.Surface);
                 player.flash();
             }
             else
@@ -126,12 +135,13 @@ namespace FourCube
         }
 
         /// <summary>
-        /// Called by the cube once every square is taken. Nobody has the turn, and the cube's
-        /// Update runs the winners' parade.
+        /// Called by the cube once every square is taken. Nobody has the turn, the drums stop, and
+        /// the cube's Update runs the winners' parade.
         /// </summary>
         public void GameOver()
         {
             isGameOver = true;
+            soundManager.StopBgmSound(SoundManager.BgmSoundList.loopdrums);
             foreach (Player player in players)
             {
                 player.hasTurn = false;

@@ -397,7 +397,12 @@ namespace FourCube
             {
                 // For human players the selection follows the cursor. The AI sets selectedEdge
                 // itself in UpdateAI.
+                int previousEdge = selectedEdge;
                 selectedEdge = CubeGame.hypercube.closestEdge(position);
+                if (selectedEdge != previousEdge)
+                {
+                    CubeGame.soundManager.PlayPlayerSound(SoundManager.PlayerSoundList.Highlight);
+                }
             }
         }
 

@@ -114,7 +114,7 @@ namespace FourCube.Managers
             }
         }
         int musicindex = 0;
-        int drumindex = 0;
+        SoundEffectInstance drumInstance;
         /// <summary>
         /// Loads all the sounds planned for the game and stores them in memory.
         /// </summary>
@@ -171,14 +171,13 @@ namespace FourCube.Managers
             sei.IsLooped = true;
             sei.Play();
             currentPlayingSounds.Add(sei);
-            // Remember the music count at the time the drums started. StopBgmSound uses it as a
-            // position in currentPlayingSounds.
+            // Remember the drums' instance, which StopBgmSound stops.
             if (item == BgmSoundList.loopdrums)
-                drumindex = musicindex;
+                drumInstance = sei;
         }
         public void StopBgmSound(BgmSoundList item)
         {
-            currentPlayingSounds[drumindex].Stop();
+            drumInstance.Stop();
         }
         /// <summary>
         /// Plays a sound instance of one of the hypercube sounds.

@@ -12,21 +12,6 @@ namespace FourCube.Tests
 {
     public class GameTests
     {
-        private static Player Current()
-        {
-            return CubeGame.players.Single(player => player.hasTurn);
-        }
-
-        /// <summary>
-        /// The player with the turn claims edge a–b, as a press of theirs would.
-        /// </summary>
-        private static bool Claim(int a, int b)
-        {
-            Player player = Current();
-            player.selectedEdge = Edge(a, b);
-            return CubeGame.instance.DoPlayerMove(player.GetPlayerNumber());
-        }
-
         [Fact]
         public void TheGameStartsWithTheBoardAndTwoPlayersTheFirstWithTheTurnUnderTheMenu()
         {
@@ -130,12 +115,7 @@ namespace FourCube.Tests
             {
                 Start(UpDownLeftRight, WASD, None, AI);
                 // This order leaves players 1 and 2 with 12 squares each and player 3 with none.
-                for (int step = RotatingHypercube.NUM_EDGES - 1; step >= 0; step--)
-                {
-                    Player player = Current();
-                    player.selectedEdge = (4 + step * 15) % RotatingHypercube.NUM_EDGES;
-                    Assert.True(CubeGame.instance.DoPlayerMove(player.GetPlayerNumber()));
-                }
+                ClaimInOrder(Enumerable.Range(0, RotatingHypercube.NUM_EDGES).Select(step => (4 + step * 15) % RotatingHypercube.NUM_EDGES).Reverse());
                 Assert.True(CubeGame.isGameOver);
                 Assert.DoesNotContain(CubeGame.players, player => player.hasTurn);
                 Assert.Equal(new[] { 1, 2 }, CubeGame.winningPlayers);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -77,6 +78,34 @@ namespace FourCube.Tests
         {
             CubeGame.instance.NewGame(slots);
             CubeGame.menu.active = false;
+        }
+
+        public static Player Current()
+        {
+            return CubeGame.players.Single(player => player.hasTurn);
+        }
+
+        /// <summary>
+        /// The player with the turn claims edge a–b, as a press of theirs would.
+        /// </summary>
+        public static bool Claim(int a, int b)
+        {
+            Player player = Current();
+            player.selectedEdge = Edge(a, b);
+            return CubeGame.instance.DoPlayerMove(player.GetPlayerNumber());
+        }
+
+        /// <summary>
+        /// The players claim these edges in turn, as their presses would.
+        /// </summary>
+        public static void ClaimInOrder(IEnumerable<int> edges)
+        {
+            foreach (int edge in edges)
+            {
+                Player player = Current();
+                player.selectedEdge = edge;
+                Xunit.Assert.True(CubeGame.instance.DoPlayerMove(player.GetPlayerNumber()));
+            }
         }
 
         public static void Frames(int count)
