@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 using Microsoft.Xna.Framework;
@@ -51,11 +52,11 @@ namespace FourCube
             {
                 if (input.pressedKey(Keys.Up) || input.pressedButton(Buttons.DPadUp))
                 {
-                    selectedSlot = System.Math.Max(0, selectedSlot - 1);
+                    selectedSlot = Math.Max(0, selectedSlot - 1);
                 }
                 if (input.pressedKey(Keys.Down) || input.pressedButton(Buttons.DPadDown))
                 {
-                    selectedSlot = System.Math.Min(slots.Length - 1, selectedSlot + 1);
+                    selectedSlot = Math.Min(slots.Length - 1, selectedSlot + 1);
                 }
                 if (input.pressedKey(Keys.Left) || input.pressedButton(Buttons.DPadLeft))
                 {

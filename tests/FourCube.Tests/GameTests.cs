@@ -30,7 +30,6 @@ namespace FourCube.Tests
             Run(() =>
             {
                 Start(UpDownLeftRight, WASD);
-                Player first = CubeGame.players[0];
                 Player second = CubeGame.players[1];
                 Vector2 before = CubeGame.hypercube.Projection2DOfPoint(0);
 
