@@ -33,7 +33,7 @@ namespace FourCube.Tests
                 Player second = CubeGame.players[1];
                 Vector2 before = CubeGame.hypercube.Projection2DOfPoint(0);
 
-                Assert.True(Claim(0, 1));
+                Assert.True(Claim(Edge(0, 1)));
                 Assert.Equal(1, CubeGame.hypercube.edgeOwnership[Edge(0, 1)]);
                 Assert.Same(second, Current());
                 Frames(1);
@@ -45,10 +45,10 @@ namespace FourCube.Tests
                 Assert.Equal(1, CubeGame.hypercube.edgeOwnership[Edge(0, 1)]);
                 Assert.Same(second, Current());
 
-                Claim(0, 2);
-                Claim(1, 3);
+                Claim(Edge(0, 2));
+                Claim(Edge(1, 3));
                 Assert.Same(second, Current());
-                Assert.True(Claim(2, 3));
+                Assert.True(Claim(Edge(2, 3)));
                 Assert.Same(second, Current());
                 // The square's four edges all go to the player who closed it.
                 Assert.All(new[] { Edge(0, 1), Edge(0, 2), Edge(1, 3), Edge(2, 3) },

@@ -86,12 +86,12 @@ namespace FourCube.Tests
         }
 
         /// <summary>
-        /// The player with the turn claims edge a–b, as a press of theirs would.
+        /// The player with the turn claims this edge, as a press of theirs would.
         /// </summary>
-        public static bool Claim(int a, int b)
+        public static bool Claim(int edge)
         {
             Player player = Current();
-            player.selectedEdge = Edge(a, b);
+            player.selectedEdge = edge;
             return CubeGame.instance.DoPlayerMove(player.GetPlayerNumber());
         }
 
@@ -102,9 +102,7 @@ namespace FourCube.Tests
         {
             foreach (int edge in edges)
             {
-                Player player = Current();
-                player.selectedEdge = edge;
-                Xunit.Assert.True(CubeGame.instance.DoPlayerMove(player.GetPlayerNumber()));
+                Xunit.Assert.True(Claim(edge));
             }
         }
 
