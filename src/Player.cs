@@ -327,7 +327,7 @@ namespace FourCube
             dragIndexCount = 0;
             for (int i = 0; i < DRAGNUMBER; i++)
             {
-                dragPosition[i] = new Vector2();
+                dragPosition[i] = position;
             }
         }
 
@@ -351,7 +351,7 @@ namespace FourCube
             {
                 for (int i = 0; i < DRAGNUMBER; i++)
                 {
-                    if (i < DRAGNUMBER - 2)
+                    if (i < DRAGNUMBER - 1)
                     {
                         dragPosition[i] = dragPosition[i + 1];
                     }
@@ -360,6 +360,10 @@ namespace FourCube
                         dragPosition[i] = position;
                     }
                 }
+            }
+            else
+            {
+                dragPosition[dragIndexCount - 1] = position;
             }
         }
 
@@ -376,8 +380,6 @@ namespace FourCube
         public void SetPosition(Vector2 pos)
         {
             position = pos;
-            boundingbox.X = (int)position.X;
-            boundingbox.Y = (int)position.Y;
             dragCounter++;
             // A drag point is added on every fifth call, and AddDragPoints resets the counter.
             if (dragCounter == 5)

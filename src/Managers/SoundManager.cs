@@ -110,11 +110,12 @@ namespace FourCube.Managers
                 foreach (SoundEffectInstance ef in toRemove)
                 {
                     currentPlayingSounds.Remove(ef);
+                    ef.Dispose();
                 }
             }
         }
         int musicindex = 0;
-        SoundEffectInstance drumInstance;
+        SoundEffectInstance[] bgmInstances = new SoundEffectInstance[6];
         /// <summary>
         /// Loads all the sounds planned for the game and stores them in memory.
         /// </summary>
@@ -171,13 +172,12 @@ namespace FourCube.Managers
             sei.IsLooped = true;
             sei.Play();
             currentPlayingSounds.Add(sei);
-            // Remember the drums' instance, which StopBgmSound stops.
-            if (item == BgmSoundList.loopdrums)
-                drumInstance = sei;
+            // Remember each sound's newest instance, which StopBgmSound stops.
+            bgmInstances[(int)item] = sei;
         }
         public void StopBgmSound(BgmSoundList item)
         {
-            drumInstance.Stop();
+            bgmInstances[(int)item].Stop();
         }
         /// <summary>
         /// Plays a sound instance of one of the hypercube sounds.

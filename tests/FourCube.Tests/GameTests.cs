@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Reflection;
 
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using Xunit;
 
@@ -68,6 +70,10 @@ namespace FourCube.Tests
                 player.SetPosition(middle);
                 player.UpdateSelection();
                 Assert.Equal(Edge(5, 7), player.selectedEdge);
+                // Wherever the cursor is, it is drawn from its own texture.
+                BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+                Texture2D texture = (Texture2D)typeof(Player).GetField("texture", hidden).GetValue(player);
+                Assert.True(texture.Bounds.Contains((Rectangle)typeof(Player).GetField("boundingbox", hidden).GetValue(player)));
 
                 cube.edgeOwnership[Edge(5, 7)] = 2;
                 player.UpdateSelection();
