@@ -68,6 +68,7 @@ namespace FourCube.Managers
             hyperCubeSounds = new SoundEffect[2];
             playerSounds = new SoundEffect[2];
             bgmSounds = new SoundEffect[6];
+            bgmInstances = new SoundEffectInstance[bgmSounds.Length];
             soundLibrary = new List<SoundEffect>();
             currentPlayingSounds = new List<SoundEffectInstance>();
             LoadSounds();
@@ -115,7 +116,7 @@ namespace FourCube.Managers
             }
         }
         int musicindex = 0;
-        SoundEffectInstance[] bgmInstances = new SoundEffectInstance[6];
+        SoundEffectInstance[] bgmInstances;
         /// <summary>
         /// Loads all the sounds planned for the game and stores them in memory.
         /// </summary>
