@@ -129,7 +129,7 @@ namespace FourCube
             {
                 player.hasTurn = false;
                 players[playerNumber % players.Count].hasTurn = true;
-                hypercube.rotateFuck();
+                hypercube.rotate();
             }
             return true;
         }

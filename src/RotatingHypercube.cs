@@ -198,7 +198,7 @@ namespace FourCube
         /// → (−0.5,0.5,0.5). Point indices and edges never change, so ownership moves with the
         /// points.
         /// </summary>
-        public void rotateFuck()
+        public void rotate()
         {
             CubeGame.soundManager.PlayHyperCubeSound(SoundManager.HypercubeSoundList.Shift);
             for (int counter = 0; counter < 16; counter++)
