@@ -307,9 +307,9 @@ namespace FourCube
             {
                 // The divisor runs from 11 down to 2. With integer division, index 9 is 15/11 = 1
                 // pixel wide and index 0 is 15/2 = 7 pixels.
-                int fave = i + 2;
-                dragbox.Width /= fave;
-                dragbox.Height /= fave;
+                int divisor = i + 2;
+                dragbox.Width /= divisor;
+                dragbox.Height /= divisor;
                 CubeGame.spriteBatch.Draw(texture, new Vector2(dragPosition[i].X - dragbox.Width / 2, dragPosition[i].Y - dragbox.Height / 2), dragbox, new Color(new Vector3(.25f, .2f, .05f)));
                 // The divisions above change dragbox, so it is restored before the next point is
                 // drawn.

@@ -570,13 +570,12 @@ namespace FourCube
                     Vector2 point1 = Projection2DOfPoint(edges[counter, 0]);
                     Vector2 point2 = Projection2DOfPoint(edges[counter, 1]);
                     Vector2 point1ToPoint2 = point2 - point1;
-                    // Despite the name, this is the length of point − point1 projected onto the
-                    // edge direction.
-                    float angle = Vector2.Dot(point1ToPoint2, point - point1) / (Vector2.Distance(Vector2.Zero, point1ToPoint2));
+                    // The length of point − point1 projected onto the edge direction.
+                    float projectedLength = Vector2.Dot(point1ToPoint2, point - point1) / (Vector2.Distance(Vector2.Zero, point1ToPoint2));
                     // Outside 0..edge length the nearest endpoint is used; squaring avoids a root.
                     // Example: for an edge from (0,0) to (10,0), point (4,3) projects to 4, the
                     // closest point is (4,0), and the distance is 3.
-                    if (!(angle >= 0 && angle * angle <= Vector2.DistanceSquared(point1, point2)))
+                    if (!(projectedLength >= 0 && projectedLength * projectedLength <= Vector2.DistanceSquared(point1, point2)))
                     {
                         if (Vector2.DistanceSquared(point1, point) > Vector2.DistanceSquared(point2, point))
                         {
@@ -589,7 +588,7 @@ namespace FourCube
                     }
                     else
                     {
-                        closestPointOnEdge = Vector2.Normalize((point2 - point1)) * angle + point1;
+                        closestPointOnEdge = Vector2.Normalize((point2 - point1)) * projectedLength + point1;
                     }
 
                     float tempDistance = Vector2.Distance(point, closestPointOnEdge);
