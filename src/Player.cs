@@ -37,7 +37,7 @@ namespace FourCube
         public bool madeDecision;
         private float AItimeSpentLooking;
         private float AItimeToLook;
-        private System.Random rand;
+        private Random rand;
 
         // player flash after scoring a point
         private float flashPercentage = 1;
@@ -116,7 +116,7 @@ namespace FourCube
             bool pressed = false;
             switch (controlScheme)
             {
-                case FourCube.Player.ControlScheme.UpDownLeftRight:
+                case ControlScheme.UpDownLeftRight:
                     if (input.CurrentKeyboardState.IsKeyDown(Keys.Left))
                     {
                         velocity.X -= 1;
@@ -142,7 +142,7 @@ namespace FourCube
                     velocity *= 5;
                     pressed = input.pressedKey(Keys.Space, false);
                     break;
-                case FourCube.Player.ControlScheme.WASD:
+                case ControlScheme.WASD:
                     if (input.CurrentKeyboardState.IsKeyDown(Keys.A))
                     {
                         velocity.X -= 1;
@@ -166,14 +166,14 @@ namespace FourCube
                     velocity *= 5;
                     pressed = input.pressedKey(Keys.LeftShift, false);
                     break;
-                case FourCube.Player.ControlScheme.Mouse:
+                case ControlScheme.Mouse:
                     position.X = input.CurrentMouseState.X;
                     position.Y = input.CurrentMouseState.Y;
                     // This fires only on the released-to-pressed transition, so holding the button
                     // counts once.
                     pressed = (input.CurrentMouseState.LeftButton == ButtonState.Pressed && input.PreviousMouseState.LeftButton == ButtonState.Released);
                     break;
-                case FourCube.Player.ControlScheme.Controller:
+                case ControlScheme.Controller:
                     if (input.GetCurrentGamePadState(controllerIndex).IsConnected)
                     {
                         // The right stick takes priority, and the left stick is used only when the
@@ -220,7 +220,7 @@ namespace FourCube
                         pressed = input.pressedButton(Buttons.RightTrigger, false, controllerIndex) || input.pressedButton(Buttons.A, false, controllerIndex);
                     }
                     break;
-                case FourCube.Player.ControlScheme.AI:
+                case ControlScheme.AI:
                     UpdateAI();
                     break;
             }
@@ -273,7 +273,7 @@ namespace FourCube
 
                 }
                 // A fixed step per update ties the AI timing to the update count, not to gameTime.
-                AItimeSpentLooking += 0.016666668f; // there are 1/60 seconds spent looking
+                AItimeSpentLooking += 1 / 60f; // there are 1/60 seconds spent looking
             }
         }
 
@@ -395,7 +395,7 @@ namespace FourCube
         // update the player's edge selection
         public void UpdateSelection()
         {
-            if (controlScheme != FourCube.Player.ControlScheme.AI)
+            if (controlScheme != ControlScheme.AI)
             {
                 // For human players the selection follows the cursor. The AI sets selectedEdge
                 // itself in UpdateAI.

@@ -157,7 +157,7 @@ namespace FourCube
                 {
                     // The interval runs 1, 0.7, 0.49, 0.343 … until it stops at 0.1 s, so the
                     // parade speeds up.
-                    timeForWinnerFaceChange = (float)Math.Max(.1f, timeForWinnerFaceChange * .7f);
+                    timeForWinnerFaceChange = Math.Max(.1f, timeForWinnerFaceChange * .7f);
                     timeSinceWinnerFaceChange = 0;
                     int currentWinningPlayer = CubeGame.winningPlayers[winnerIndex];
                     // Winners take turns, round robin.
