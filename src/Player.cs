@@ -244,7 +244,7 @@ namespace FourCube
                 {
                     // The AI picks one of 32 edges at random and only tries it if its ownership is
                     // 0.
-                    selectedEdge = rand.Next(32);
+                    selectedEdge = rand.Next(RotatingHypercube.NUM_EDGES);
                     if (CubeGame.hypercube.edgeOwnership[selectedEdge] == 0) {
                         if (CubeGame.hypercube.setEdgeOwnership(selectedEdge, playerNumber, true))
                         {
